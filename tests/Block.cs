@@ -19,13 +19,19 @@ namespace Agilent.SA.AppsDsp.Tests
             return block;
         }
 
-        /// <summary>
-        /// Returns the block's values and releases it.
-        /// </summary>
-        public static unsafe double[] Take(ref Types.DspInput block)
+        public static unsafe double[] Read(Types.DspInput block)
         {
             var values = new double[block.Points * (block.Complex != 0 ? 2 : 1)];
             Marshal.Copy((IntPtr)block.Data, values, 0, values.Length);
+            return values;
+        }
+
+        /// <summary>
+        /// Returns the block's values and releases it.
+        /// </summary>
+        public static double[] Take(ref Types.DspInput block)
+        {
+            var values = Read(block);
             Assert.Equal(0, Api.dsp_destroy(ref block));
             return values;
         }
