@@ -3,7 +3,11 @@
 #include <math.h>
 #include <stdlib.h>
 #include <string.h>
+#include <gsl/gsl_errno.h>
 #include <gsl/gsl_fft_complex.h>
+#include <gsl/gsl_sf_bessel.h>
+#include <gsl/gsl_sort.h>
+#include <gsl/gsl_statistics_double.h>
 
 /* Types.DspInput, field for field. */
 typedef struct
@@ -19,6 +23,12 @@ typedef struct
 #define DFT_ZOOM 0x02
 #define DFT_TIME_CENTERED 0x10
 #define DFT_PLAIN 0x80
+
+/* Overflow in I0 gives infinity instead of GSL's abort. */
+__attribute__((constructor)) static void init(void)
+{
+    gsl_set_error_handler_off();
+}
 
 /* A length that a transform refuses: below 1, or not a power of two where one is asked for. */
 static int bad_length(int n, int pow2)
@@ -177,5 +187,197 @@ int dspi_zpad2(DspInput *b, int length, int flags)
     memset(d, 0, z1 * w * sizeof *d);
     memset(d + (z1 + h) * w, 0, (length - n - z1) * w * sizeof *d);
     b->points = length;
+    return 0;
+}
+
+/* Each point x becomes f(x). */
+static int map(DspInput *b, double (*f)(double))
+{
+    if (b->complex)
+        return -1;
+    for (int i = 0; i < b->points; i++)
+        b->data[i] = f(b->data[i]);
+    return 0;
+}
+
+int dspi_besi0(DspInput *b) { return map(b, gsl_sf_bessel_I0); }
+int dspi_besj0(DspInput *b) { return map(b, j0); }
+int dspi_besj1(DspInput *b) { return map(b, j1); }
+int dspi_besy0(DspInput *b) { return map(b, y0); }
+int dspi_besy1(DspInput *b) { return map(b, y1); }
+
+/* Cosine sums sum_k (-1)^k a_k cos(2 pi k x) by window type; Bartlett and Gausstop are not sums.
+ * The flat tops are Heinzel, Ruediger and Schilling's (2002) and Stanford Research's. */
+static const double cosines[14][7] = {
+    {1}, {0}, {.5, .5}, {.54, .46}, {.42, .5, .08}, {.42323, .49755, .07922},
+    {.35875, .48829, .14128, .01168}, {0},
+    {1, 1.90796, 1.07349, .18199},                                               /* FLAT4: HFT70 */
+    {1, 1.9383379, 1.3045202, .4028270, .0350665},                               /* FLAT5: HFT95 */
+    {1, 1.9575375, 1.4780705, .6367431, .1228389, .0066288},                     /* FLAT6: HFT116D */
+    {1, 1.96760033, 1.57983607, .81123644, .22583558, .02773848, .00090360},     /* FLAT7: HFT144D */
+    {1, 1.942604, 1.340318, .440811, .043097},                                   /* P501: HFT90D */
+    {1, 1.93, 1.29, .388, .028},                                                 /* P601: FTSRS */
+};
+
+/* Window type t at x in [0, 1). */
+static double wval(int t, double x)
+{
+    double u = 2 * x - 1, v = 0;
+    if (t == 1)
+        return 1 - fabs(u);
+    if (t == 7 || (t >= 20 && t <= 22))
+    {
+        v = t == 7 ? 2.5 : sqrt((60 + 10 * (t - 20)) * M_LN10 / 10);
+        return exp(-v * v * u * u / 2);
+    }
+    if (t >= 14 && t <= 19)
+    {
+        v = 0.1102 * (70 + 10 * (t - 14) - 8.7);
+        return gsl_sf_bessel_I0(v * sqrt(1 - u * u)) / gsl_sf_bessel_I0(v);
+    }
+    if (t == 23)
+        return u == 0 ? 1 : sin(M_PI * u) / (M_PI * u);
+    if (t == 24)
+        return x < .125 ? .5 - .5 * cos(M_PI * x / .125) : x > .875 ? .5 - .5 * cos(M_PI * (1 - x) / .125) : 1;
+    for (int k = 0; k < 7; k++)
+        v += (k % 2 ? -1 : 1) * cosines[t][k] * cos(2 * M_PI * k * x);
+    return v;
+}
+
+/* The window of len points, corrected as scale asks; *m gets its point count. NULL: refused. */
+static double *window(int t, int scale, double len, int *m)
+{
+    int corr = scale & 0x0f;
+    double s = 0, s2 = 0, c, *w;
+    if (t < 0 || t > 24 || (corr & (corr - 1)))
+        return NULL;
+    *m = (int)ceil(len);
+    w = malloc((*m + 1) * sizeof *w);
+    for (int i = 0; i < *m; i++)
+    {
+        w[i] = wval(t, scale & 0x10 ? fmod(i / len + .5, 1) : i / len);
+        s += w[i];
+        s2 += w[i] * w[i];
+    }
+    c = corr == 0 ? *m / s : corr == 1 ? sqrt(*m / s2) : corr == 4 ? 1 / s : 1;
+    for (int i = 0; i < *m; i++)
+        w[i] *= c;
+    return w;
+}
+
+int dspi_window2(DspInput *b, int window_type, int scaleType, double winLength)
+{
+    int m, w = W(b);
+    double *win = window(window_type, scaleType, winLength > 0 ? winLength : b->points, &m);
+    if (!win)
+        return -1;
+    for (int i = 0; i < b->points * w; i++)
+        b->data[i] *= i / w < m ? win[i / w] : 0;
+    free(win);
+    return 0;
+}
+
+int dsp_window_enbw(double *enbw, int wnd, int length)
+{
+    int m;
+    double s = 0, s2 = 0, *w = length < 1 ? NULL : window(wnd, 2, length, &m);
+    if (!w)
+        return -1;
+    for (int i = 0; i < m; i++)
+    {
+        s += w[i];
+        s2 += w[i] * w[i];
+    }
+    *enbw = length * s2 / (s * s);
+    free(w);
+    return 0;
+}
+
+enum { MAX, MIN, MEAN, MEDIAN, RMS, SD, VAR };
+
+/* Puts a statistic of d's points into r as one real point. */
+static int stat(DspInput *d, DspInput *r, int kind)
+{
+    int n = d->points;
+    double v, *x = d->data, *t;
+    if (d->complex || n < (kind >= SD ? 2 : 1) || grow(r, 1))
+        return -1;
+    switch (kind)
+    {
+    case MAX: v = gsl_stats_max(x, 1, n); break;
+    case MIN: v = gsl_stats_min(x, 1, n); break;
+    case MEAN: v = gsl_stats_mean(x, 1, n); break;
+    case MEDIAN:
+        t = malloc(n * sizeof *t);
+        memcpy(t, x, n * sizeof *t);
+        gsl_sort(t, 1, n);
+        v = gsl_stats_median_from_sorted_data(t, 1, n);
+        free(t);
+        break;
+    case RMS: v = sqrt(gsl_stats_tss_m(x, 1, n, 0) / n); break;
+    case SD: v = gsl_stats_sd(x, 1, n); break;
+    default: v = gsl_stats_variance(x, 1, n);
+    }
+    r->data[0] = v;
+    r->points = 1;
+    r->complex = 0;
+    return 0;
+}
+
+int dsps_max(DspInput *d, DspInput *r) { return stat(d, r, MAX); }
+int dsps_min(DspInput *d, DspInput *r) { return stat(d, r, MIN); }
+int dsps_mean(DspInput *d, DspInput *r) { return stat(d, r, MEAN); }
+int dsps_median(DspInput *d, DspInput *r) { return stat(d, r, MEDIAN); }
+int dsps_rms(DspInput *d, DspInput *r) { return stat(d, r, RMS); }
+int dsps_samp_stddev(DspInput *d, DspInput *r) { return stat(d, r, SD); }
+int dsps_samp_var(DspInput *d, DspInput *r) { return stat(d, r, VAR); }
+
+int dspi_phase(DspInput *b)
+{
+    if (!b->complex)
+        return -1;
+    for (int i = 0; i < b->points; i++)
+        b->data[i] = atan2(b->data[2 * i + 1], b->data[2 * i]);
+    b->complex = 0;
+    return 0;
+}
+
+/* Each point takes the multiple of 2 pi nearest to the previous one plus the mean recent step. */
+int dspi_unwrap_wnd(DspInput *b, int wnd_len)
+{
+    double *y = b->data;
+    if (b->complex || wnd_len < 0)
+        return -1;
+    for (int i = 1; i < b->points; i++)
+    {
+        int m = wnd_len < i - 1 ? wnd_len : i - 1;
+        double p = y[i - 1] + (m ? (y[i - 1] - y[i - 1 - m]) / m : 0);
+        y[i] += 2 * M_PI * round((p - y[i]) / (2 * M_PI));
+    }
+    return 0;
+}
+
+int dspi_unwrap(DspInput *b) { return dspi_unwrap_wnd(b, 0); }
+
+/* temp holds the last m - 1 inputs of the stream, oldest first. */
+int dspd_fir(DspInput *in, DspInput *out, DspInput *taps, double *temp)
+{
+    int n = in->points, m = taps->points;
+    if (in->complex || taps->complex || m < 1 || grow(out, n))
+        return -1;
+    double *x = malloc((m + n) * sizeof *x);
+    memcpy(x, temp, (m - 1) * sizeof *x);
+    memcpy(x + m - 1, in->data, n * sizeof *x);
+    for (int i = 0; i < n; i++)
+    {
+        out->data[i] = 0;
+        for (int k = 0; k < m; k++)
+            out->data[i] += taps->data[k] * x[m - 1 + i - k];
+    }
+    memcpy(temp, x + n, (m - 1) * sizeof *x);
+    free(x);
+    out->points = n;
+    out->complex = 0;
+    out->delta = in->delta;
     return 0;
 }
