@@ -103,7 +103,7 @@ int dspi_swap_halves(DspInput *b)
 
 static int dft(DspInput *b, int dir, int pow2)
 {
-    int n = b->points, inv = dir & DFT_INVERSE;
+    int n = b->points, inv = dir & DFT_INVERSE, half = inv ? (n + 1) / 2 : n / 2;
     if (bad_length(n, pow2) || grow(b, 2 * n))
         return -1;
     double *d = b->data;
@@ -114,7 +114,7 @@ static int dft(DspInput *b, int dir, int pow2)
     }
     b->complex = 1;
     if (dir & (inv ? DFT_ZOOM : DFT_TIME_CENTERED))
-        rot(d, n, 2, inv ? (n + 1) / 2 : n / 2);
+        rot(d, n, 2, half);
     gsl_fft_complex_wavetable *wt = gsl_fft_complex_wavetable_alloc(n);
     gsl_fft_complex_workspace *ws = gsl_fft_complex_workspace_alloc(n);
     gsl_fft_complex_transform(d, 1, n, wt, ws, inv ? gsl_fft_backward : gsl_fft_forward);
@@ -123,7 +123,7 @@ static int dft(DspInput *b, int dir, int pow2)
     if (!inv && !(dir & DFT_PLAIN))
         dspi_scale(b, 1.0 / n);
     if (dir & (inv ? DFT_TIME_CENTERED : DFT_ZOOM))
-        rot(d, n, 2, inv ? (n + 1) / 2 : n / 2);
+        rot(d, n, 2, half);
     if (b->delta != 0)
         b->delta = 1 / (n * b->delta);
     return 0;
@@ -244,8 +244,9 @@ static double wval(int t, double x)
     return v;
 }
 
-/* The window of len points, corrected as scale asks; *m gets its point count. NULL: refused. */
-static double *window(int t, int scale, double len, int *m)
+/* The window of len points, corrected as scale asks; *m gets its point count, sum[0] and sum[1]
+ * the sums of w and w^2 before the correction. NULL: refused. */
+static double *window(int t, int scale, double len, int *m, double *sum)
 {
     int corr = scale & 0x0f;
     double s = 0, s2 = 0, c, *w;
@@ -259,6 +260,8 @@ static double *window(int t, int scale, double len, int *m)
         s += w[i];
         s2 += w[i] * w[i];
     }
+    sum[0] = s;
+    sum[1] = s2;
     c = corr == 0 ? *m / s : corr == 1 ? sqrt(*m / s2) : corr == 4 ? 1 / s : 1;
     for (int i = 0; i < *m; i++)
         w[i] *= c;
@@ -268,7 +271,7 @@ static double *window(int t, int scale, double len, int *m)
 int dspi_window2(DspInput *b, int window_type, int scaleType, double winLength)
 {
     int m, w = W(b);
-    double *win = window(window_type, scaleType, winLength > 0 ? winLength : b->points, &m);
+    double sum[2], *win = window(window_type, scaleType, winLength > 0 ? winLength : b->points, &m, sum);
     if (!win)
         return -1;
     for (int i = 0; i < b->points * w; i++)
@@ -280,15 +283,10 @@ int dspi_window2(DspInput *b, int window_type, int scaleType, double winLength)
 int dsp_window_enbw(double *enbw, int wnd, int length)
 {
     int m;
-    double s = 0, s2 = 0, *w = length < 1 ? NULL : window(wnd, 2, length, &m);
+    double sum[2], *w = length < 1 ? NULL : window(wnd, 2, length, &m, sum);
     if (!w)
         return -1;
-    for (int i = 0; i < m; i++)
-    {
-        s += w[i];
-        s2 += w[i] * w[i];
-    }
-    *enbw = length * s2 / (s * s);
+    *enbw = length * sum[1] / (sum[0] * sum[0]);
     free(w);
     return 0;
 }
