@@ -16,7 +16,7 @@ namespace Agilent.SA.AppsDsp.Tests
             var wideSwap = Block.Make(false, 1, 1, 1, 1);
             var shortComplex = Block.Make(true, 1, 1, 1, 1, 1, 1);
             Assert.Equal(0, Api.dspi_window2(ref narrow, Types.DSP_WINDOW_HANN, Types.DSP_WINDOW_CORR_NARROW, 0));
-            Assert.Equal(0, Api.dspi_window2(ref wideSwap, Types.DSP_WINDOW_P110, 0x11, 0));
+            Assert.Equal(0, Api.dspi_window2(ref wideSwap, Types.DSP_WINDOW_P110, Types.DSP_WINDOW_CORR_WIDE | Types.DSP_WINDOW_SWAP, 0));
             Assert.Equal(0, Api.dspi_window2(ref shortComplex, Types.DSP_WINDOW_HANN, Types.DSP_WINDOW_CORR_FIXED, 2));
             Assert.Equal(-1, Api.dspi_window2(ref narrow, Types.DSP_MAX_WINDOW_TYPE + 1, 0, 0));
             Block.Near(new double[] { 0, 1, 2, 1 }, Block.Take(ref narrow));
