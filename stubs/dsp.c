@@ -23,6 +23,14 @@ typedef struct
 #define DFT_ZOOM 0x02
 #define DFT_TIME_CENTERED 0x10
 #define DFT_PLAIN 0x80
+#define ZPAD_CORR_MASK 3
+#define ZPAD_ZERO_ENDS 256
+#define ZPAD_ZERO_LEFT 512
+#define ZPAD_ZERO_MID 768
+#define ZPAD_ZERO_MASK 1792
+#define WINDOW_CORR_BIGMASK 0x0f
+#define WINDOW_SWAP 0x10
+#define MAX_WINDOW_TYPE 24
 
 /* Overflow in I0 gives infinity instead of GSL's abort. */
 __attribute__((constructor)) static void init(void)
@@ -175,10 +183,10 @@ int dspi_irfft(DspInput *b) { return irdft(b, 0, 1); }
 /* Zeros go z1 before the data and the rest after its first h points. */
 int dspi_zpad2(DspInput *b, int length, int flags)
 {
-    int n = b->points, w = W(b), pos = flags & 1792, corr = flags & 3;
-    int z1 = pos == 256 ? (length - n) / 2 : pos == 512 ? length - n : 0;
-    int h = pos == 768 ? (n + 1) / 2 : n;
-    if (length < n || pos > 768 || corr == 3 || grow(b, length * w))
+    int n = b->points, w = W(b), pos = flags & ZPAD_ZERO_MASK, corr = flags & ZPAD_CORR_MASK;
+    int z1 = pos == ZPAD_ZERO_ENDS ? (length - n) / 2 : pos == ZPAD_ZERO_LEFT ? length - n : 0;
+    int h = pos == ZPAD_ZERO_MID ? (n + 1) / 2 : n;
+    if (length < n || pos > ZPAD_ZERO_MID || corr == ZPAD_CORR_MASK || grow(b, length * w))
         return -1;
     dspi_scale(b, corr == 0 ? (double)length / n : corr == 1 ? sqrt((double)length / n) : 1);
     double *d = b->data;
@@ -248,15 +256,15 @@ static double wval(int t, double x)
  * the sums of w and w^2 before the correction. NULL: refused. */
 static double *window(int t, int scale, double len, int *m, double *sum)
 {
-    int corr = scale & 0x0f;
+    int corr = scale & WINDOW_CORR_BIGMASK;
     double s = 0, s2 = 0, c, *w;
-    if (t < 0 || t > 24 || (corr & (corr - 1)))
+    if (t < 0 || t > MAX_WINDOW_TYPE || (corr & (corr - 1)))
         return NULL;
     *m = (int)ceil(len);
     w = malloc((*m + 1) * sizeof *w);
     for (int i = 0; i < *m; i++)
     {
-        w[i] = wval(t, scale & 0x10 ? fmod(i / len + .5, 1) : i / len);
+        w[i] = wval(t, scale & WINDOW_SWAP ? fmod(i / len + .5, 1) : i / len);
         s += w[i];
         s2 += w[i] * w[i];
     }
