@@ -23,6 +23,10 @@ typedef struct
 #define DFT_ZOOM 0x02
 #define DFT_TIME_CENTERED 0x10
 #define DFT_PLAIN 0x80
+#define CORR_NARROW 0
+#define CORR_WIDE 1
+#define CORR_FIXED 2
+#define CORR_FIR 4
 #define ZPAD_CORR_MASK 3
 #define ZPAD_ZERO_ENDS 256
 #define ZPAD_ZERO_LEFT 512
@@ -168,7 +172,7 @@ int dspi_orecon(DspInput *b, int odd)
 static int irdft(DspInput *b, int odd, int pow2)
 {
     int n = 2 * (b->points - 1) + (odd != 0);
-    if (!b->complex || bad_length(n, pow2) || dspi_orecon(b, odd))
+    if (bad_length(n, pow2) || dspi_orecon(b, odd))
         return -1;
     dft(b, DFT_INVERSE, 0);
     for (int i = 0; i < n; i++)
@@ -188,7 +192,7 @@ int dspi_zpad2(DspInput *b, int length, int flags)
     int h = pos == ZPAD_ZERO_MID ? (n + 1) / 2 : n;
     if (length < n || pos > ZPAD_ZERO_MID || corr == ZPAD_CORR_MASK || grow(b, length * w))
         return -1;
-    dspi_scale(b, corr == 0 ? (double)length / n : corr == 1 ? sqrt((double)length / n) : 1);
+    dspi_scale(b, corr == CORR_NARROW ? (double)length / n : corr == CORR_WIDE ? sqrt((double)length / n) : 1);
     double *d = b->data;
     memmove(d + (length - n + h) * w, d + h * w, (n - h) * w * sizeof *d);
     memmove(d + z1 * w, d, h * w * sizeof *d);
@@ -257,20 +261,19 @@ static double wval(int t, double x)
 static double *window(int t, int scale, double len, int *m, double *sum)
 {
     int corr = scale & WINDOW_CORR_BIGMASK;
-    double s = 0, s2 = 0, c, *w;
+    double c, *w;
     if (t < 0 || t > MAX_WINDOW_TYPE || (corr & (corr - 1)))
         return NULL;
     *m = (int)ceil(len);
     w = malloc((*m + 1) * sizeof *w);
+    sum[0] = sum[1] = 0;
     for (int i = 0; i < *m; i++)
     {
         w[i] = wval(t, scale & WINDOW_SWAP ? fmod(i / len + .5, 1) : i / len);
-        s += w[i];
-        s2 += w[i] * w[i];
+        sum[0] += w[i];
+        sum[1] += w[i] * w[i];
     }
-    sum[0] = s;
-    sum[1] = s2;
-    c = corr == 0 ? *m / s : corr == 1 ? sqrt(*m / s2) : corr == 4 ? 1 / s : 1;
+    c = corr == CORR_NARROW ? *m / sum[0] : corr == CORR_WIDE ? sqrt(*m / sum[1]) : corr == CORR_FIR ? 1 / sum[0] : 1;
     for (int i = 0; i < *m; i++)
         w[i] *= c;
     return w;
@@ -291,7 +294,7 @@ int dspi_window2(DspInput *b, int window_type, int scaleType, double winLength)
 int dsp_window_enbw(double *enbw, int wnd, int length)
 {
     int m;
-    double sum[2], *w = length < 1 ? NULL : window(wnd, 2, length, &m, sum);
+    double sum[2], *w = length < 1 ? NULL : window(wnd, CORR_FIXED, length, &m, sum);
     if (!w)
         return -1;
     *enbw = length * sum[1] / (sum[0] * sum[0]);
